@@ -1,0 +1,40 @@
+using UnityEngine;
+
+public class DeathEffect : MonoBehaviour
+{
+    public GameObject _spawnPrefab = null;
+    public float _prefabScale = 1.0f;
+    /// <summary>
+    /// True keeps this object's rotation for the effect; false picks a random spin around Z.
+    /// </summary>
+    public bool _useImpactDirection = true;
+
+    public void OnDeath()
+    {
+        // Use the impact direction or a random Z-Rotation
+        Quaternion rotation = Quaternion.identity;
+        if (_useImpactDirection)
+        {
+            rotation = transform.rotation;
+        }
+        else
+        {
+            rotation = Quaternion.AngleAxis(Random.Range(0.0f, 360.0f), Vector3.forward);
+        }
+
+        if (_spawnPrefab != null)
+        {
+            GameObject prefab = Instantiate(_spawnPrefab, this.transform.position, rotation);
+            prefab.transform.localScale = Vector3.one * _prefabScale;
+            // Effects without their own TimedRemove are destroyed after 1 s, so none are left
+            // behind.
+            if( prefab.GetComponent<TimedRemove>() == null )
+            {
+                Destroy(prefab, 1f);
+            }
+        }
+
+        // The owner is always destroyed, even when no prefab is set.
+        Destroy(base.gameObject);
+    }
+}
