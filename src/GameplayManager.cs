@@ -1,5 +1,6 @@
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI.Extensions;
 
 public class GameplayManager : Singleton<GameplayManager> {
 

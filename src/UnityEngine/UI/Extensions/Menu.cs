@@ -138,3 +138,17 @@ namespace UnityEngine.UI.Extensions
         }
     }
 }
+
+namespace UnityEngine.UI.Extensions
+{
+    /// <summary>
+    /// Non-generic base, so MenuManager can hold and call menus of any type.
+    /// </summary>
+    public abstract class Menu : MonoBehaviour
+    {
+        public abstract void InitiateInstance();
+        public abstract void OnBackPressed();
+        public abstract void OnRefresh();
+        public abstract void OnLeaveScreen();
+    }
+}
