@@ -91,11 +91,12 @@ public static class Scenes
     public static void BuildGameplay()
     {
         Physics2D.IgnoreLayerCollision(PlayerHurtLayer, PlayerLayer);
-        Physics2D.IgnoreLayerCollision(EnemyHurtLayer, EnemyLayer);
         for (int layer = 0; layer < 32; layer++)
         {
+            // Pickups, the end-run trigger and enemy hurt boxes meet only the player.
             Physics2D.IgnoreLayerCollision(PickupLayer, layer, layer != PlayerLayer);
             Physics2D.IgnoreLayerCollision(TriggerLayer, layer, layer != PlayerLayer);
+            Physics2D.IgnoreLayerCollision(EnemyHurtLayer, layer, layer != PlayerLayer);
         }
 
         GameObject camera = Root("Main Camera");
@@ -165,7 +166,7 @@ public static class Scenes
         go.AddComponent<Rigidbody2D>();
         Circle<Collider2D>(go, 0.5f);
         go.AddComponent<SpriteRenderer>();
-        PlayerController player = go.AddComponent<PlayerController>();
+        PlayerController player = go.AddComponent<PlayerController>().Set("_rotationSpeed", 10f);
         Circle<Collider2D>(Child(go, "HitBox", 0f, 0f, PlayerLayer), 0.5f).gameObject.AddComponent<HitBox>().Set("_entity", player);
         GameObject melee = Child(go, "MeleeBox", 1f, 0f, PlayerHurtLayer);
         melee.AddComponent<BoxCollider2D>().isTrigger = true;

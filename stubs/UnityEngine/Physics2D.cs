@@ -102,6 +102,8 @@ namespace UnityEngine
             }
             Collider2D[] all = _colliders.FindAll(c => c.Live).ToArray();
             Rigidbody2D[] bodies = Array.ConvertAll(all, c => c.attachedRigidbody);
+            Vector2[] centers = Array.ConvertAll(all, c => c.Center);
+            float[] reach = Array.ConvertAll(all, c => c is CircleCollider2D circle ? circle.WorldRadius : ((BoxCollider2D)c).HalfExtents.magnitude);
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < all.Length; i++)
             {
@@ -109,6 +111,8 @@ namespace UnityEngine
                 for (int j = 0; j < all.Length; j++)
                 {
                     if (j == i || (bodies[j] != null && j < i) || bodies[j] == bodies[i]) continue;
+                    float r = reach[i] + reach[j];
+                    if ((centers[i] - centers[j]).sqrMagnitude >= r * r) continue;
                     Collider2D a = all[Math.Min(i, j)], b = all[Math.Max(i, j)];
                     if (!_ignored[a.gameObject.layer, b.gameObject.layer] && Overlaps(a, b)) now.Add((a, b));
                 }
