@@ -153,9 +153,10 @@ public class JobTests
         Engine.Run(1f);
         Assert.InRange(player.transform.eulerAngles.z, 80f, 100f);
 
+        int health = player.GetHealth();
         player.Set("_hungerDuration", -4.999f);
         Engine.Step();
-        Assert.Equal(495, player.GetHealth());
+        Assert.Equal(health - 5, player.GetHealth());
 
         Tap("f");
         Assert.True(TestGame.Get<Animator>(player, "_animator").GetBool("Melee"));

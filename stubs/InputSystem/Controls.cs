@@ -11,19 +11,18 @@ public abstract class InputControl
 
 public class ButtonControl : InputControl
 {
-    int _pressFrame = -1, _releaseFrame = -1;
+    int _pressFrame = -1;
     public bool isPressed { get; private set; }
     public bool wasPressedThisFrame => _pressFrame == InputFeed.frame;
-    public bool wasReleasedThisFrame => _releaseFrame == InputFeed.frame;
 
     internal void Set(bool down)
     {
         if (down == isPressed) return;
         isPressed = down;
-        if (down) _pressFrame = InputFeed.frame; else _releaseFrame = InputFeed.frame;
+        if (down) _pressFrame = InputFeed.frame;
     }
 
-    internal void Clear() { isPressed = false; _pressFrame = _releaseFrame = -1; }
+    internal void Clear() { isPressed = false; _pressFrame = -1; }
 }
 
 public class KeyControl : ButtonControl { }
@@ -32,7 +31,6 @@ public class Vector2Control : InputControl
 {
     public Vector2 value { get; internal set; }
     public float magnitude => value.magnitude;
-    public Vector2 ReadValue() => value;
 }
 
 public class Keyboard : InputControl

@@ -61,15 +61,12 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
-        public GameObject gameObject => collider.gameObject;
     }
 
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
         public float distance { get; internal set; }
-        public Vector2 point { get; internal set; }
     }
 
     public static class Physics2D
@@ -83,8 +80,6 @@ namespace UnityEngine
             _ignored[layer1, layer2] = ignore;
             _ignored[layer2, layer1] = ignore;
         }
-
-        public static bool GetIgnoreLayerCollision(int layer1, int layer2) => _ignored[layer1, layer2];
 
         internal static void ResetState()
         {
@@ -138,8 +133,8 @@ namespace UnityEngine
             }
             else if (enter)
             {
-                Engine.SendMessage(a.gameObject, "OnCollisionEnter2D", new Collision2D { collider = b, otherCollider = a });
-                Engine.SendMessage(b.gameObject, "OnCollisionEnter2D", new Collision2D { collider = a, otherCollider = b });
+                Engine.SendMessage(a.gameObject, "OnCollisionEnter2D", new Collision2D { collider = b });
+                Engine.SendMessage(b.gameObject, "OnCollisionEnter2D", new Collision2D { collider = a });
             }
         }
 
@@ -151,7 +146,7 @@ namespace UnityEngine
             {
                 if (!c.Live || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 float? t = c is CircleCollider2D circle ? RayCircle(origin, dir, circle) : RayBox(origin, dir, (BoxCollider2D)c);
-                if (t.HasValue && t.Value <= distance) hits.Add(new RaycastHit2D { collider = c, distance = t.Value, point = origin + dir * t.Value });
+                if (t.HasValue && t.Value <= distance) hits.Add(new RaycastHit2D { collider = c, distance = t.Value });
             }
             hits.Sort((x, y) => x.distance.CompareTo(y.distance));
             return hits.ToArray();

@@ -39,8 +39,6 @@ namespace UnityEngine.SceneManagement
         /// <summary>The scene that new objects go to: the one being built, else the active one.</summary>
         internal static SceneData TargetScene => _building ?? _active;
 
-        public static Scene GetActiveScene() => new Scene { _data = _active };
-
         public static Scene GetSceneByName(string name) => new Scene { _data = _loaded.Find(s => s.name == name) };
 
         /// <summary>
