@@ -64,14 +64,6 @@ public class PlayerInput : System.IDisposable
         public InputAction Pause { get; }
         public InputAction Inventory { get; }
 
-        public void Enable()
-        {
-            foreach (InputAction action in All())
-            {
-                action.Enable();
-            }
-        }
-
         public void Disable()
         {
             foreach (InputAction action in All())
