@@ -1,8 +1,10 @@
-// The actions class generated from the Player input actions (Move, Attack, Reload, Previous, Next,
-// Melee, Sprint, Pause, Inventory) and their keyboard and mouse bindings.
 using UnityEngine.InputSystem;
 
-public class PlayerInput : System.IDisposable
+/// <summary>
+/// The Player input actions (Move, Attack, Reload, Previous, Next, Melee, Sprint, Pause, Inventory)
+/// with their keyboard and mouse bindings.
+/// </summary>
+public class PlayerInput
 {
     private readonly PlayerActions _player;
 
@@ -32,11 +34,6 @@ public class PlayerInput : System.IDisposable
         get { return _player; }
     }
 
-    public void Dispose()
-    {
-        _player.Disable();
-    }
-
     public struct PlayerActions
     {
         public PlayerActions(InputAction move, InputAction attack, InputAction reload,
@@ -63,18 +60,5 @@ public class PlayerInput : System.IDisposable
         public InputAction Sprint { get; }
         public InputAction Pause { get; }
         public InputAction Inventory { get; }
-
-        public void Disable()
-        {
-            foreach (InputAction action in All())
-            {
-                action.Disable();
-            }
-        }
-
-        private InputAction[] All()
-        {
-            return new InputAction[] { Move, Attack, Reload, Previous, Next, Melee, Sprint, Pause, Inventory };
-        }
     }
 }

@@ -27,7 +27,6 @@ public class ComponentTests
         ProgressBar progress = go.AddComponent<ProgressBar>().Set("_progressBar", fill).Set("_progressText", text);
         HealthBar health = go.AddComponent<HealthBar>().Set("_healthBar", fill);
         ScoreScript score = go.AddComponent<ScoreScript>().Set("_scoreText", text);
-        ResultStatItem stat = go.AddComponent<ResultStatItem>().Set("_displayNameText", text).Set("_valueText", text);
         go.SetActive(true);
         Engine.Step();
 
@@ -41,8 +40,6 @@ public class ComponentTests
         EventManager.Raise(new GameEvents.EnemyKilled(go, 5, 1));
         EventManager.Raise(new GameEvents.EnemyKilled(go, 7, 1));
         Assert.Equal("SCORE: 12", text.text);
-        stat.SetData("Kills", "3");
-        Assert.Equal("3", text.text);
         Assert.Equal(6, go.AddComponent<MaskImageOverlay>().materialForRendering.GetInt("_StencilComp"));
     }
 

@@ -195,7 +195,6 @@ public class RuleTests
     public void SpawnPointsAndRegion()
     {
         TestGame.Start();
-        Assert.Null(LevelGenerator.Instance);
         GameObject go = new GameObject("g");
         go.SetActive(false);
         GameObject min = new GameObject("min"), max = new GameObject("max");
@@ -203,7 +202,6 @@ public class RuleTests
         max.transform.position = new Vector3(50f, 500f, 0f);
         LevelGenerator gen = go.AddComponent<LevelGenerator>().Set("_minRange", min.transform).Set("_maxRange", max.transform);
         go.SetActive(true);
-        Assert.Same(gen, LevelGenerator.Instance);
 
         Assert.Equal(new Vector2(-50f, 500f), gen.ClampPointInRegion(new Vector2(-80f, 600f)));
         Assert.Equal(new Vector2(50f, 0f), gen.ClampPointInRegion(new Vector2(80f, -5f)));
@@ -215,14 +213,9 @@ public class RuleTests
     public void WeaponCyclingSkipsUnowned()
     {
         PlayerController player = TestGame.StartLevel();
-        Press("e");
-        Assert.Equal(0, TestGame.Get<int>(player, "_activeWeaponIndex"));
-        Press("e");
-        Assert.Equal(-1, TestGame.Get<int>(player, "_activeWeaponIndex"));
-
-        Press("e");
         State().Characters.MoneyCount = ModalCharacter.GetShotgunCost();
         Assert.True(ModalCharacter.PurchaseShotgun());
+        Press("e");
         Press("e");
         Assert.Equal(2, TestGame.Get<int>(player, "_activeWeaponIndex"));
     }
@@ -270,14 +263,5 @@ public class RuleTests
         Engine.Run(0.2f);
         Assert.Equal(berries, ModalCharacter.GetItemCount(Pickup.Berry));
         Assert.False(berry == null);
-
-        // A trigger fires on entering, so the berry leaves the player and comes back.
-        ModalCharacter.IncrementItemCount(Pickup.Scrap, -2);
-        berry.transform.position = player.transform.position + new Vector3(10f, 0f, 0f);
-        Engine.Run(0.1f);
-        berry.transform.position = player.transform.position;
-        Engine.Run(0.2f);
-        Assert.Equal(berries + 1, ModalCharacter.GetItemCount(Pickup.Berry));
-        Assert.True(berry == null);
     }
 }

@@ -4,10 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine.InputSystem;
 
-public abstract class InputControl
-{
-    public string name { get; internal set; }
-}
+public abstract class InputControl { }
 
 public class ButtonControl : InputControl
 {
@@ -40,16 +37,15 @@ public class Keyboard : InputControl
 
     public KeyControl escapeKey => this["escape"];
 
-    // A key by control name (w, leftShift, tab ...), made on first use.
-    public KeyControl this[string controlName]
+    // The letter keys and the named keys that the game binds and the start types.
+    public Keyboard()
     {
-        get
-        {
-            if (!_keys.TryGetValue(controlName, out KeyControl key))
-                _keys[controlName] = key = new KeyControl { name = controlName };
-            return key;
-        }
+        for (char c = 'a'; c <= 'z'; c++) _keys[c.ToString()] = new KeyControl();
+        foreach (string name in new[] { "escape", "tab", "leftShift" }) _keys[name] = new KeyControl();
     }
+
+    // A key by control name (w, leftShift, tab ...); null for a key this keyboard lacks.
+    public KeyControl this[string controlName] => _keys.TryGetValue(controlName, out KeyControl key) ? key : null;
 
     internal void Clear() { foreach (KeyControl key in _keys.Values) key.Clear(); }
 }

@@ -10,8 +10,6 @@ public class InputAction
 {
     public struct CallbackContext
     {
-        public InputAction action { get; internal set; }
-        public T ReadValue<T>() where T : struct => action.ReadValue<T>();
     }
 
     public struct CompositeSyntax
@@ -85,7 +83,7 @@ public class InputAction
         object now = Current(), was = _last;
         _last = now;
         bool isOn = IsOn(now), wasOn = IsOn(was);
-        var ctx = new CallbackContext { action = this };
+        var ctx = new CallbackContext();
         if (isOn && !wasOn) { started?.Invoke(ctx); performed?.Invoke(ctx); }
         else if (isOn && !now.Equals(was)) performed?.Invoke(ctx);
         else if (!isOn && wasOn) canceled?.Invoke(ctx);

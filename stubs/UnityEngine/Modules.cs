@@ -37,7 +37,7 @@ namespace UnityEngine
         public static int height => 1080;
     }
 
-    public enum CursorLockMode { None, Locked, Confined }
+    public enum CursorLockMode { Confined }
 
     public static class Cursor
     {
@@ -54,7 +54,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value) => _parameters[name] = value;
         public void SetTrigger(string name) => _parameters[name] = true;
         public void ResetTrigger(string name) => _parameters[name] = false;
-        public float GetFloat(string name) => _parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
         public bool GetBool(string name) => _parameters.TryGetValue(name, out object v) && v is bool b && b;
     }
 

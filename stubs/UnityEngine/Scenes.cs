@@ -22,7 +22,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         internal SceneData _data;
-        public string name => _data?.name;
         public bool isLoaded => _data != null && _data.loaded;
         public GameObject[] GetRootGameObjects() => _data == null ? new GameObject[0] : Engine.Roots(_data).ToArray();
     }

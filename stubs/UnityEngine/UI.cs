@@ -6,8 +6,6 @@ using UnityEngine.Events;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-
     [Serializable]
     public class UnityEvent
     {
@@ -19,9 +17,6 @@ namespace UnityEngine.Events
         }
 
         [SerializeField] private List<PersistentCall> _persistent = new List<PersistentCall>();
-        private readonly List<UnityAction> _runtime = new List<UnityAction>();
-
-        public void AddListener(UnityAction call) => _runtime.Add(call);
 
         /// <summary>
         /// A listener saved with the scene: when its object is instantiated, the copy calls the copy.
@@ -32,7 +27,6 @@ namespace UnityEngine.Events
         public void Invoke()
         {
             foreach (PersistentCall p in _persistent.ToArray()) p.call(p.target);
-            foreach (UnityAction a in _runtime.ToArray()) a();
         }
     }
 }
@@ -43,7 +37,6 @@ namespace UnityEngine.UI
     {
         private static readonly Material _defaultMaterial = new Material { name = "Default UI Material" };
 
-        public Sprite sprite;
         public Color color = Color.white;
         public float fillAmount = 1f;
         public Material material;

@@ -146,9 +146,24 @@ namespace UnityEngine.UI.Extensions
     /// </summary>
     public abstract class Menu : MonoBehaviour
     {
+        /// <summary>
+        /// Initialise the instance. Called by MenuManager on creation
+        /// </summary>
         public abstract void InitiateInstance();
+
+        /// <summary>
+        /// Called by MenuManager when back is pressed while this menu is the topmost menu
+        /// </summary>
         public abstract void OnBackPressed();
+
+        /// <summary>
+        /// Called when this menu is the topmost menu and another menu is closed
+        /// </summary>
         public abstract void OnRefresh();
+
+        /// <summary>
+        /// Called on the topmost menu when another menu is opened over this
+        /// </summary>
         public abstract void OnLeaveScreen();
     }
 }
