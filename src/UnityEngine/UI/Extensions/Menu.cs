@@ -137,10 +137,7 @@ namespace UnityEngine.UI.Extensions
             return MenuManager.Instance.IsTopScreen(Instance);
         }
     }
-}
 
-namespace UnityEngine.UI.Extensions
-{
     /// <summary>
     /// Non-generic base, so MenuManager can hold and call menus of any type.
     /// </summary>
