@@ -147,7 +147,8 @@ public class AIController : DamageableEntity
     }
 
     float currentSpeed = _navMeshAgent.velocity.magnitude;
-    float normalisedSpeed = currentSpeed / _navMeshAgent.speed;
+    // An idle agent has a speed of zero, which would divide zero by zero.
+    float normalisedSpeed = _navMeshAgent.speed > 0f ? currentSpeed / _navMeshAgent.speed : 0f;
     _animator.SetFloat("Speed", normalisedSpeed);
     // The animator never plays slower than normal speed, only faster. For example, fleeing at 7
     // with a _moveSpeed of 3.5 plays it at 2x.
@@ -408,8 +409,8 @@ public class AIController : DamageableEntity
     else
     {
       _stuckTime = 0f;
+      _previousPosition = transform.position;
     }
-    _previousPosition = transform.position;
   }
 
   private void StartAttack()

@@ -15,6 +15,7 @@ public class AnimateSprite : MonoBehaviour
 
     private int _frameIndex = 0;
     private bool _isPlaying = false;
+    private Coroutine _animationCoroutine = null;
 
     void Start()
     {
@@ -30,14 +31,19 @@ public class AnimateSprite : MonoBehaviour
 
     public void Play()
     {
-        // Ignored while already playing, so only one animation coroutine runs.
+        // Ignored while already playing. A coroutine left waiting by Stop is ended here, so only
+        // one animation coroutine runs.
         if (_isPlaying == false)
         {
             _isPlaying = true;
             _frameIndex = 0;
             // Needs at least one sprite, or this throws.
             _spritesRenderer.sprite = _sprites[0];
-            StartCoroutine(UpdateAnimation());
+            if (_animationCoroutine != null)
+            {
+                StopCoroutine(_animationCoroutine);
+            }
+            _animationCoroutine = StartCoroutine(UpdateAnimation());
         }
     }
 

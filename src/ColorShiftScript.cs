@@ -9,12 +9,14 @@ public class ColorShiftScript : MonoBehaviour
     [SerializeField] private SpriteRenderer[] _sprites = null;
 
     private Texture2D[] _textures;
+    private Sprite[] _shiftedSprites;
 
     private void Init()
     {
         if (_sprites != null && _sprites.Length > 0)
         {
             _textures = new Texture2D[_sprites.Length];
+            _shiftedSprites = new Sprite[_sprites.Length];
             for (int i = 0; i < _sprites.Length; i++)
             {
                 // The source texture must be readable, or GetPixels throws.
@@ -51,8 +53,9 @@ public class ColorShiftScript : MonoBehaviour
 
             Color.RGBToHSV(colors[i], out h, out s, out v);
 
-            // The offset is in hue units of 0..1; for example 0.5 turns red into cyan.
-            h += value;
+            // The offset is in hue units of 0..1 and wraps around; for example 0.5 turns red into
+            // cyan and magenta into green.
+            h = Mathf.Repeat(h + value, 1f);
 
             Color convertedColor = Color.HSVToRGB(h, s, v);
             convertedColor.a = colors[i].a;
@@ -62,10 +65,17 @@ public class ColorShiftScript : MonoBehaviour
         Texture2D tex = _sprites[index].sprite.texture;
         Texture2D newTex = new Texture2D(tex.width, tex.height);
         newTex.SetPixels(colors);
-        // Every call makes a new texture and sprite from the cached pixels.
+        // Every call makes a new texture and sprite from the cached pixels, and destroys the ones
+        // the previous call made.
         newTex.Apply();
 
         // We need to create a new sprite because the existing sprite may not reflect the texture we've just changed
-        _sprites[index].sprite = Sprite.Create(newTex, new Rect( 0, 0, tex.width, tex.height ), Vector2.one * 0.5f );
+        Sprite shifted = Sprite.Create(newTex, new Rect( 0, 0, tex.width, tex.height ), Vector2.one * 0.5f );
+        if (_shiftedSprites[index] != null)
+        {
+            Destroy(_shiftedSprites[index].texture);
+            Destroy(_shiftedSprites[index]);
+        }
+        _sprites[index].sprite = _shiftedSprites[index] = shifted;
     }
 }

@@ -94,8 +94,9 @@ public class CustomCursor : Singleton<CustomCursor>
         {
             // Update position displayed
             _cursorTransform.anchoredPosition = newCursorPos;
-            // Change real mouse position to be displayed
-            InputState.Change(_virtualMouseInput.virtualMouse.position, newCursorPos);
+            // Change real mouse position to be displayed. The mouse takes a screen point, which on
+            // an overlay canvas is the transform's world position.
+            InputState.Change(_virtualMouseInput.virtualMouse.position, (Vector2)_cursorTransform.position);
         }
 
         // Uses the transform's world position as a screen point, which holds for an overlay canvas

@@ -23,7 +23,8 @@ public class Footprint : MonoBehaviour {
 		_currentLife += Time.deltaTime;
 
 		// Update transparency
-		float alpha = 1f - Mathf.SmoothStep(0.5f, 1f, (_currentLife / _lifeTime));
+		// Opaque for the first half of its life, then fading out.
+		float alpha = 1f - Mathf.SmoothStep(0f, 1f, Mathf.InverseLerp(0.5f, 1f, _currentLife / _lifeTime));
 		Color color = _sprite.color;
 		color.a = alpha;
 		_sprite.color = color;

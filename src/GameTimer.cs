@@ -122,7 +122,7 @@ public class GameTimer : MonoBehaviour
         _impactTween = DOTween.To(t => { }, 0f, 1f, duration)
             .Pause();
 
-        yield return _impactTween.Play();
+        yield return _impactTween.Play().WaitForCompletion();
 
         _flickerProgressBar.gameObject.SetActive(false);
     }

@@ -74,11 +74,10 @@ public class LevelGenerator : Singleton<LevelGenerator>
         // below keep their order and count.
         Random.InitState(levelSeed);
 
-        // Crates are not cleared here, so a reload keeps spacing new points against the crates of
-        // earlier loads.
         _spawnedTrees.Clear();
         _spawnedWater.Clear();
         _spawnedRocks.Clear();
+        _spawnedCrates.Clear();
 
         // Random.Range with ints excludes the top value, so each count lies in 40..100, or 60..100
         // for crates.
@@ -106,10 +105,9 @@ public class LevelGenerator : Singleton<LevelGenerator>
                 // clamped back into range.
                 spawnPoint = GetSafeSpawnPoint(spawnPoint, objData._safeSpawnDistance, TerrainType.Water);
 
-                // This writes an angle in radians straight into a quaternion component, which is
-                // not a real rotation about z. Each call still draws one random value, which keeps
-                // the seeded sequence intact.
-                rot.z = Random.Range(0f, Mathf.PI * 2f);
+                // A random turn about z. Each call draws one random value, which keeps the seeded
+                // sequence intact.
+                rot = Quaternion.Euler(0f, 0f, Random.Range(0f, 360f));
                 Instantiate(objData._prefab, spawnPoint, rot, _levelParent);
 
                 SpawnedObject spawnedObject = new SpawnedObject();
@@ -136,7 +134,7 @@ public class LevelGenerator : Singleton<LevelGenerator>
                 spawnPoint.y = Random.Range(_minRange.position.y + objData._safeSpawnDistance, _maxRange.position.y - objData._safeSpawnDistance);
                 spawnPoint = GetSafeSpawnPoint(spawnPoint, objData._safeSpawnDistance, TerrainType.Rock);
 
-                rot.z = Random.Range(0f, Mathf.PI * 2f);
+                rot = Quaternion.Euler(0f, 0f, Random.Range(0f, 360f));
                 Instantiate(objData._prefab, spawnPoint, rot, _levelParent);
 
                 SpawnedObject spawnedObject = new SpawnedObject();
@@ -161,7 +159,7 @@ public class LevelGenerator : Singleton<LevelGenerator>
                 spawnPoint.y = Random.Range(_minRange.position.y + objData._safeSpawnDistance, _maxRange.position.y - objData._safeSpawnDistance);
                 spawnPoint = GetSafeSpawnPoint(spawnPoint, objData._safeSpawnDistance, TerrainType.Tree);
 
-                rot.z = Random.Range(0f, Mathf.PI * 2f);
+                rot = Quaternion.Euler(0f, 0f, Random.Range(0f, 360f));
                 Instantiate(objData._prefab, spawnPoint, rot, _levelParent);
 
                 SpawnedObject spawnedObject = new SpawnedObject();
@@ -189,7 +187,7 @@ public class LevelGenerator : Singleton<LevelGenerator>
             spawnPoint.y = Random.Range(_minRange.position.y + crateData._safeSpawnDistance, _maxRange.position.y - crateData._safeSpawnDistance);
             spawnPoint = GetSafeSpawnPoint(spawnPoint, crateData._safeSpawnDistance, TerrainType.None);
 
-            rot.z = Random.Range(0f, Mathf.PI * 2f);
+            rot = Quaternion.Euler(0f, 0f, Random.Range(0f, 360f));
             Instantiate(crateData._prefab, spawnPoint, rot, _levelParent);
 
             SpawnedObject spawnedObject = new SpawnedObject();
@@ -322,7 +320,7 @@ public class LevelGenerator : Singleton<LevelGenerator>
             spawnPoint.y = Random.Range(minRegion + enemyData._safeSpawnDistance, maxRegion - enemyData._safeSpawnDistance);
             spawnPoint = GetSafeSpawnPoint(spawnPoint, enemyData._safeSpawnDistance, TerrainType.None);
         }
-        rot.z = Random.Range(0f, Mathf.PI * 2f);
+        rot = Quaternion.Euler(0f, 0f, Random.Range(0f, 360f));
         Instantiate(enemyData._prefab, spawnPoint, rot, _levelParent);
     }
 

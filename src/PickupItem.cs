@@ -18,8 +18,8 @@ public class PickupItem : MonoBehaviour
     {
         if (!_pickedUp)
         {
-            // The check uses the weight of one item, even when _amount is more than one.
-            int weight = Globals.GetItemWeight(_pickupType);
+            // The check uses the weight of every item the pickup holds.
+            int weight = Globals.GetItemWeight(_pickupType) * _amount;
             int maxWeight = ModalCharacter.GetMaxCarryWeight();
             if (ModalCharacter.GetCurrentWeight() + weight <= maxWeight)
             {

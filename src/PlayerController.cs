@@ -270,11 +270,11 @@ public class PlayerController : DamageableEntity
         float rot = Mathf.LerpAngle(_rigidBody.rotation, angle, _rotationSpeed * Time.fixedDeltaTime);
         _rigidBody.MoveRotation(rot);
 
-        // The SmoothStep arguments are given in the order (from, to, t), so the aim-facing dot
-        // product is used as the lower bound. The result is then mapped into 0.5..1.
+        // The aim-facing dot product eases from 0 at 0.5 to 1 when facing the aim. The result is
+        // then mapped into 0.5..1.
         float speedScale = 
             _aimDirection.sqrMagnitude > 0f 
-            ? Mathf.SmoothStep(Vector2.Dot(_aimDirection, transform.right), 0.5f, 1f) 
+            ? Mathf.SmoothStep(0f, 1f, Mathf.InverseLerp(0.5f, 1f, Vector2.Dot(_aimDirection, transform.right))) 
             : 0f;
 
         speedScale = 0.5f + 0.5f * speedScale;

@@ -72,8 +72,13 @@ public class SaveManager
         {
             string jsonString = File.ReadAllText(gamePath);
             // Replaces the state fully; Validate fixes up the character data before the modals see
-            // it.
-            game = JsonUtility.FromJson<GameState>(jsonString);
+            // it. A file that holds no state, such as an empty one, counts as no save.
+            GameState loaded = JsonUtility.FromJson<GameState>(jsonString);
+            if (loaded == null)
+            {
+                return false;
+            }
+            game = loaded;
             game.Validate();
 
             // Load modals

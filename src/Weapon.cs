@@ -250,8 +250,8 @@ public class Weapon : MonoBehaviour
         _forceCancelReload = false;
     }
     /// <summary>
-    /// A reload interrupted by Holster, or an empty magazine, resumes when the weapon is equipped
-    /// again.
+    /// A reload interrupted by switching away (the weapon's object is deactivated mid-reload), or an
+    /// empty magazine, resumes when the weapon is equipped again.
     /// </summary>
     public void Equip()
     {

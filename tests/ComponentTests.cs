@@ -40,7 +40,9 @@ public class ComponentTests
         EventManager.Raise(new GameEvents.EnemyKilled(go, 5, 1));
         EventManager.Raise(new GameEvents.EnemyKilled(go, 7, 1));
         Assert.Equal("SCORE: 12", text.text);
-        Assert.Equal(6, go.AddComponent<MaskImageOverlay>().materialForRendering.GetInt("_StencilComp"));
+        MaskImageOverlay overlay = go.AddComponent<MaskImageOverlay>();
+        Assert.Equal(6, overlay.materialForRendering.GetInt("_StencilComp"));
+        Assert.Same(overlay.materialForRendering, overlay.materialForRendering);
     }
 
     [Fact]
@@ -75,7 +77,7 @@ public class ComponentTests
         shake.DoShake(1f, 2f);
         Engine.Run(0.5f);
         Assert.InRange(bar.fillAmount, 0.4f, 0.6f);
-        Assert.False(flicker.gameObject.activeSelf);
+        Assert.True(flicker.gameObject.activeSelf);
         Assert.InRange(noise.AmplitudeGain, 0.8f, 1.2f);
         Assert.True(hint.gameObject.activeSelf && hint.anchoredPosition.x < -10f);
         Assert.Same(frames[2], sprite.sprite);
@@ -84,8 +86,14 @@ public class ComponentTests
         Engine.Run(0.7f);
         EventManager.RemoveListener(onExpired);
         Assert.True(expired);
+        Assert.False(flicker.gameObject.activeSelf);
         Assert.Equal(0f, noise.AmplitudeGain);
         Assert.False(sprite.enabled);
+        anim.Play();
+        anim.Stop();
+        anim.Play();
+        Engine.Run(0.15f);
+        Assert.Same(frames[1], sprite.sprite);
         EventManager.Raise(new GameEvents.FirstTap());
         Assert.False(hint.gameObject.activeSelf);
     }
@@ -101,16 +109,18 @@ public class ComponentTests
         GameObject timed = Inactive("Timed");
         timed.AddComponent<TimedDeathEffect>().SetTime(0.1f);
         timed.SetActive(true);
-        var texture = new Texture2D(1, 1);
-        texture.SetPixels(new[] { new Color(1f, 0f, 0f) });
+        var texture = new Texture2D(2, 1);
+        texture.SetPixels(new[] { new Color(1f, 0f, 0f), new Color(1f, 0f, 1f) });
         SpriteRenderer sprite = owner.AddComponent<SpriteRenderer>();
-        sprite.sprite = Sprite.Create(texture, new Rect(0, 0, 1, 1), Vector2.zero);
+        sprite.sprite = Sprite.Create(texture, new Rect(0, 0, 2, 1), Vector2.zero);
         ColorShiftScript shift = owner.AddComponent<ColorShiftScript>().Set("_sprites", new[] { sprite });
         AIController enemy = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Enemy"), new Vector3(10f, 10f, 0f), Quaternion.identity).GetComponent<AIController>();
 
         shift.SetHueRot(0.5f);
+        Sprite firstShift = sprite.sprite;
         shift.SetHueRot(0.5f);
-        Assert.Equal(new Color(0f, 1f, 1f), sprite.sprite.texture.GetPixels()[0]);
+        Assert.Equal(new[] { new Color(0f, 1f, 1f), new Color(0f, 1f, 0f) }, sprite.sprite.texture.GetPixels());
+        Assert.True(firstShift == null && firstShift.texture == null);
         enemy.SpawnPickups();
         enemy.gameObject.SetActive(false);
         Assert.Contains(Engine.Objects, go => go.name == "Scrap(Clone)" && Vector3.Distance(go.transform.position, enemy.transform.position) <= 1f);

@@ -1,7 +1,9 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.InputSystem;
+using UnityEngine.InputSystem.UI;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
@@ -152,6 +154,11 @@ public class JobTests
         InputFeed.MoveMouse(960f, 1000f);
         Engine.Run(1f);
         Assert.InRange(player.transform.eulerAngles.z, 80f, 100f);
+        Vector3 facing = player.transform.position;
+        InputFeed.Hold("w");
+        Engine.Run(0.5f);
+        InputFeed.Release("w");
+        Assert.InRange(Vector3.Distance(facing, player.transform.position) / TestGame.Get<float>(player, "_moveSpeed"), 0.42f, 0.52f);
 
         int health = player.GetHealth();
         player.Set("_hungerDuration", -4.999f);
@@ -220,12 +227,17 @@ public class JobTests
 
         Engine.Run(1f);
         Assert.NotEqual(origin.x - 15f, wanderer.transform.position.x);
+        wanderer.Set("_wanderToIdleTime", 0.01f);
+        Engine.Run(0.1f);
+        Assert.Equal(0f, TestGame.Get<Dictionary<string, object>>(TestGame.Get<Animator>(wanderer, "_animator"), "_parameters")["Speed"]);
 
         EventManager.Raise(new GameEvents.GunShotSound(origin + new Vector3(0f, 6f, 0f)));
         Engine.Step();
         Assert.Equal(7f, TestGame.Get<UnityEngine.AI.NavMeshAgent>(animal, "_navMeshAgent").speed);
 
-        Engine.Run(2f);
+        Engine.Run(1.5f);
+        Assert.Equal("Flee", TestGame.Get<object>(animal, "_behaviorState").ToString());
+        Engine.Run(0.5f);
         Assert.True(player.GetHealth() < 500);
 
         hunter.DoDamage(new HurtBox.DamageData { amount = 100 });
@@ -315,5 +327,8 @@ public class JobTests
         RectTransform cursor = (RectTransform)CustomCursor.Instance.transform;
         Assert.Equal(new Vector2(48f, 48f), cursor.sizeDelta);
         Assert.Equal(0f, cursor.eulerAngles.z, 2);
+        InputFeed.MoveMouse(2500f, 540f);
+        Engine.Run(0.1f);
+        Assert.Equal(new Vector2(1920f, 540f), cursor.GetComponent<VirtualMouseInput>().virtualMouse.position.value);
     }
 }

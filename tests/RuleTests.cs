@@ -139,6 +139,10 @@ public class RuleTests
         File.WriteAllText(file, json);
         Assert.True(SaveManager.Load());
         Assert.Equal(ModalCharacter.GetMaxHealth(), ModalCharacter.GetCurrentHealth());
+
+        File.WriteAllText(file, "");
+        Assert.False(SaveManager.Load());
+        Assert.Equal(70, ModalUser.GetCoins());
     }
 
     private static IEnumerator Then(IEnumerator inner, System.Action done)

@@ -1,4 +1,5 @@
 // A small working replacement for DOTween written for this project (not the package's code).
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -147,6 +148,13 @@ namespace DG.Tweening
 
         internal static void Remove(Tween t) { tweens.Remove(t); }
 
+        internal static Coroutine Wait(Tween t) => runner.GetComponent<DOTweenRunner>().StartCoroutine(WaitFor(t));
+
+        static IEnumerator WaitFor(Tween t)
+        {
+            while (!t.killed) yield return null;
+        }
+
         internal static int KillTarget(Component c, bool complete)
         {
             int n = 0;
@@ -198,6 +206,8 @@ namespace DG.Tweening
             return t;
         }
         public static void Kill(this Tween t, bool complete = false) { if (t != null) t.Stop(complete); }
+        /// <summary>Waits in a coroutine until the tween completes or is killed.</summary>
+        public static YieldInstruction WaitForCompletion(this Tween t) => DOTween.Wait(t);
     }
 
     public static class ShortcutExtensions

@@ -194,6 +194,8 @@ namespace UnityEngine
         public static int RoundToInt(float f) => (int)Math.Round(f);
         public static int FloorToInt(float f) => (int)Math.Floor(f);
         public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
+        public static float InverseLerp(float a, float b, float value) => a != b ? Clamp01((value - a) / (b - a)) : 0f;
+
         public static float Repeat(float t, float length) => Clamp(t - (float)Math.Floor(t / length) * length, 0f, length);
 
         public static float LerpAngle(float a, float b, float t)
@@ -236,10 +238,10 @@ namespace UnityEngine
             if (h < 0f) h += 1f;
         }
 
-        // Hue wraps around, so a shifted hue past 1 starts over at red.
+        // Hue is read in 0..1; a value outside is clamped to that range.
         public static Color HSVToRGB(float h, float s, float v)
         {
-            h = (h - (float)Math.Floor(h)) * 6f;
+            h = Mathf.Clamp01(h) * 6f;
             int i = (int)Math.Floor(h) % 6;
             float f = h - (float)Math.Floor(h), p = v * (1 - s), q = v * (1 - s * f), t = v * (1 - s * (1 - f));
             switch (i)

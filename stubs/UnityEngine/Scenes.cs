@@ -176,6 +176,7 @@ namespace UnityEngine
         public static T FromJson<T>(string json)
         {
             if (typeof(ScriptableObject).IsAssignableFrom(typeof(T))) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + typeof(T).Name + ".'");
+            if (string.IsNullOrWhiteSpace(json)) return default;
             return JsonSerializer.Deserialize<T>(json, _options);
         }
 
