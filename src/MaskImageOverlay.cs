@@ -13,12 +13,12 @@ public class MaskImageOverlay : Image
             // The material is built again only when the base material changes, and the old one
             // is destroyed.
             Material baseMaterial = base.materialForRendering;
-            if (_overlayMaterial != null && baseMaterial == _baseMaterial)
-            {
-                return _overlayMaterial;
-            }
             if (_overlayMaterial != null)
             {
+                if (baseMaterial == _baseMaterial)
+                {
+                    return _overlayMaterial;
+                }
                 Destroy(_overlayMaterial);
             }
             _baseMaterial = baseMaterial;
