@@ -45,7 +45,7 @@ public class AIController : DamageableEntity
   [SerializeField]
   private int _health = 10;
   [SerializeField]
-  private UnityEngine.Animator _animator;
+  private Animator _animator;
   [SerializeField]
   private NavMeshAgent _navMeshAgent;
 
@@ -199,7 +199,7 @@ public class AIController : DamageableEntity
     {
       // The offset lies in the XY plane within 1 unit, scattering drops around the body.
       Vector3 offset = Random.insideUnitCircle;
-      Vector3 spawnLocation = transform.transform.position + offset;
+      Vector3 spawnLocation = transform.position + offset;
 
       Instantiate(_dropItems[i], spawnLocation, Quaternion.identity);
     }

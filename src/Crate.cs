@@ -58,7 +58,7 @@ public class Crate : DamageableEntity {
 					for (int count = 0; count < amount; count++) {
 						Vector3 dropCirclePosition = Random.insideUnitCircle;
 						// Items are scattered within 1 unit of the crate.
-						Vector3 dropPosition = transform.transform.position + dropCirclePosition;
+						Vector3 dropPosition = transform.position + dropCirclePosition;
 						Instantiate(_dropItems[i], dropPosition, Quaternion.identity);
 						numDropped++;
 					}
@@ -71,7 +71,7 @@ public class Crate : DamageableEntity {
 				int amount = Mathf.Max(_dropAmounts[0].GetRandomValue(), 1);
 				for (int count = 0; count < amount; count++) {
 					Vector3 dropCirclePosition = Random.insideUnitCircle;
-					Vector3 dropPosition = transform.transform.position + dropCirclePosition;
+					Vector3 dropPosition = transform.position + dropCirclePosition;
 					Instantiate(_dropItems[0], dropPosition, Quaternion.identity);
 					numDropped++;
 				}

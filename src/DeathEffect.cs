@@ -35,6 +35,6 @@ public class DeathEffect : MonoBehaviour
         }
 
         // The owner is always destroyed, even when no prefab is set.
-        Destroy(base.gameObject);
+        Destroy(gameObject);
     }
 }

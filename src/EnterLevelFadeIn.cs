@@ -18,7 +18,7 @@ public class EnterLevelFadeIn : Singleton<EnterLevelFadeIn>
     {
         base.Awake();
         // Starts hidden, so the overlay only shows during a fade.
-        base.gameObject.SetActive(false);
+        gameObject.SetActive(false);
 
         // Cache overlay dimensions
         RectTransform overlayRect = _overlay.transform as RectTransform;
@@ -27,7 +27,7 @@ public class EnterLevelFadeIn : Singleton<EnterLevelFadeIn>
 
     public void PlayFadeIn()
     {
-        base.gameObject.SetActive(true);
+        gameObject.SetActive(true);
 
         // A second call restarts the fade rather than running two at once.
         if (_loadLevelRoutine != null)

@@ -27,6 +27,6 @@ public class HealthBar : MonoBehaviour
     {
         // A max health of 0 gives NaN or infinity here, which the clamp does not cover; call
         // Initialize with a positive value first.
-        _healthBar.fillAmount = Mathf.Clamp((float)_health / (float)_maxHealth, 0.0f, 1.0f);
+        _healthBar.fillAmount = Mathf.Clamp((float)_health / _maxHealth, 0.0f, 1.0f);
     }
 }

@@ -310,7 +310,7 @@ public class LevelGenerator : Singleton<LevelGenerator>
             int treeIndex = Random.Range(0, treesInRegion.Count);
             // Puts the enemy within 2 units of a random tree. This skips the push-out step, so
             // tree enemies can overlap terrain.
-            spawnPoint = treesInRegion[treeIndex]._position + (Vector2)Random.insideUnitCircle * 2f;
+            spawnPoint = treesInRegion[treeIndex]._position + Random.insideUnitCircle * 2f;
         }
         else
         {

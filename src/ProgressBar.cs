@@ -15,7 +15,7 @@ public class ProgressBar : MonoBehaviour
     public void SetProgress(int current, int target)
     {
         // A target of 0 makes the division return infinity or NaN before the clamp is applied.
-        SetProgress((float)current / (float)target);
+        SetProgress((float)current / target);
         SetProgressText(current, target);
     }
 

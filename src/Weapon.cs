@@ -50,8 +50,8 @@ public class Weapon : MonoBehaviour
     private List<Bullet> _bullets = new List<Bullet>();
     private Vector3 _startingLocalPos = Vector3.zero;
 
-    private Weapon.WeaponData _data;
-    private Weapon.WeaponData _bulletData = new Weapon.WeaponData();
+    private WeaponData _data;
+    private WeaponData _bulletData = new WeaponData();
     private int _shotsRemaining;
     private int _nextAvailableBullet;
     private bool _isShooting;
