@@ -24,13 +24,13 @@ public class DeathEffect : MonoBehaviour
 
         if (_spawnPrefab != null)
         {
-            GameObject prefab = Instantiate(_spawnPrefab, this.transform.position, rotation);
-            prefab.transform.localScale = Vector3.one * _prefabScale;
+            GameObject effect = Instantiate(_spawnPrefab, this.transform.position, rotation);
+            effect.transform.localScale = Vector3.one * _prefabScale;
             // Effects without their own TimedRemove are destroyed after 1 s, so none are left
             // behind.
-            if( prefab.GetComponent<TimedRemove>() == null )
+            if( effect.GetComponent<TimedRemove>() == null )
             {
-                Destroy(prefab, 1f);
+                Destroy(effect, 1f);
             }
         }
 

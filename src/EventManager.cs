@@ -65,11 +65,11 @@ public static class EventManager
         // Look up unified strongly-typed delegate
         // TryGetValue ensures that GetValue will not throw an exception if for some reason,
         // the key does not exist
-        EventListenerHandle layers;
-        if (delegates.TryGetValue(typeof(T), out layers))
+        EventListenerHandle unifiedHandle;
+        if (delegates.TryGetValue(typeof(T), out unifiedHandle))
         {
-            layers.del += handle.del;
-            delegates[typeof(T)] = layers;
+            unifiedHandle.del += handle.del;
+            delegates[typeof(T)] = unifiedHandle;
         }
         else
         {

@@ -57,9 +57,9 @@ public class FootprintController : MonoBehaviour {
 		Footprint footstep = _footprints[_nextAvailableIndex];
 		// Offsets sideways along the local up axis, since the character faces along right; the
 		// result is truncated to 2D.
-		Vector2 offset = transform.position + transform.up * stepDirection * _spacing;
+		Vector2 footprintPosition = transform.position + transform.up * stepDirection * _spacing;
 		// Start the fade behavior
-		footstep.DropFootprint(offset, transform.rotation);
+		footstep.DropFootprint(footprintPosition, transform.rotation);
 		// Update the available index of the pool
 		_nextAvailableIndex = (_nextAvailableIndex + 1) % _footprintCap;
 		// Distance for the next step is measured from here, so manual calls also reset the step

@@ -341,44 +341,44 @@ public class LevelGenerator : Singleton<LevelGenerator>
 
         for (int i = 0; i < _spawnedWater.Count; ++i)
         {
-            float safe2 = (terrainType == TerrainType.None || terrainType == TerrainType.Tree) 
+            float otherSafeDistance = (terrainType == TerrainType.None || terrainType == TerrainType.Tree) 
                 ? _spawnedWater[i]._safeCrateSpawnDistance : _spawnedWater[i]._safeSpawnDistance;
             float dist = Vector2.Distance(desiredPoint, _spawnedWater[i]._position);
 
-            if (dist < safeSpawnDistance + safe2)
+            if (dist < safeSpawnDistance + otherSafeDistance)
             {
                 Vector2 dir = desiredPoint - _spawnedWater[i]._position;
                 // If desiredPoint equals the object's position, dir normalizes to zero and the
                 // point returned is the object's own center.
-                return _spawnedWater[i]._position + dir.normalized * (safeSpawnDistance + safe2);
+                return _spawnedWater[i]._position + dir.normalized * (safeSpawnDistance + otherSafeDistance);
             }
         }
 
         for (int i = 0; i < _spawnedRocks.Count; ++i)
         {
-            float safe2 = (terrainType == TerrainType.None || terrainType == TerrainType.Tree)
+            float otherSafeDistance = (terrainType == TerrainType.None || terrainType == TerrainType.Tree)
                 ? _spawnedRocks[i]._safeCrateSpawnDistance : _spawnedRocks[i]._safeSpawnDistance;
 
             float dist = Vector2.Distance(desiredPoint, _spawnedRocks[i]._position);
 
-            if (dist < safeSpawnDistance + safe2)
+            if (dist < safeSpawnDistance + otherSafeDistance)
             {
                 Vector2 dir = desiredPoint - _spawnedRocks[i]._position;
-                return _spawnedRocks[i]._position + dir.normalized * (safeSpawnDistance + safe2);
+                return _spawnedRocks[i]._position + dir.normalized * (safeSpawnDistance + otherSafeDistance);
             }
         }
 
         for (int i = 0; i < _spawnedTrees.Count; ++i)
         {
-            float safe2 = (terrainType == TerrainType.None) 
+            float otherSafeDistance = (terrainType == TerrainType.None) 
                 ? _spawnedTrees[i]._safeCrateSpawnDistance : _spawnedTrees[i]._safeSpawnDistance;
 
             float dist = Vector2.Distance(desiredPoint, _spawnedTrees[i]._position);
 
-            if (dist < safeSpawnDistance + safe2)
+            if (dist < safeSpawnDistance + otherSafeDistance)
             {
                 Vector2 dir = desiredPoint - _spawnedTrees[i]._position;
-                return _spawnedTrees[i]._position + dir.normalized * (safeSpawnDistance + safe2);
+                return _spawnedTrees[i]._position + dir.normalized * (safeSpawnDistance + otherSafeDistance);
             }
         }
 
@@ -393,7 +393,7 @@ public class LevelGenerator : Singleton<LevelGenerator>
             }
         }
 
-        // Check player setting sqaure
+        // Keep spawns out of the player's start square
         if (desiredPoint.sqrMagnitude < 10f * 10f)
         {
             // For example, with safeSpawnDistance 3, the point (2, 0) is moved to (23, 0). This

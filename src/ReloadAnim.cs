@@ -66,8 +66,8 @@ public class ReloadAnim : MonoBehaviour
 
         // Total time is the per-round time multiplied by the rounds, split over the shells that
         // animate. For example, 0.5 s × 4 rounds over 6 shells gives 2 s / 4 = 0.5 s each.
-        var duration2 = (float)numRounds * duration;
-        var eachShotDuration = duration2 / Mathf.Min(_shells.Count, (float)numRounds);
+        var totalDuration = numRounds * duration;
+        var eachShotDuration = totalDuration / Mathf.Min(_shells.Count, (float)numRounds);
         var waitDuration = new WaitForSeconds(eachShotDuration);
         var nextRotation = -60f;
 
