@@ -38,7 +38,7 @@ public class Bullet : MonoBehaviour {
 
 	public void Fire(Vector3 position, Vector3 direction, Weapon.WeaponData data) {
 		gameObject.SetActive(true);
-		// Set values on are bullet to allow it to be fired
+		// Set values on our bullet to allow it to be fired
 		_remainingLifeTime = _lifeTime;
 		_remainingCleanUpTime = _cleanupTime;
 		// Get the rotation that we are firing at

@@ -93,7 +93,6 @@ public class GameTimer : MonoBehaviour
         var collideTime = 0f;
         if (data.stepResult == GameEvents.MovedStep.StepResult.COLLIDE)
         {
-            var addTime = collideTime;
             // Each new collision restarts the flash rather than stacking flashes.
             if (_updateMoveCoroutine != null)
             {
@@ -101,7 +100,7 @@ public class GameTimer : MonoBehaviour
             }
 
             _updateMoveCoroutine = StartCoroutine(UpdateCollide(1f));
-            _timeRemaining -= addTime;
+            _timeRemaining -= collideTime;
         }
     }
 

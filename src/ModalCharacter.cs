@@ -96,9 +96,7 @@ public class ModalCharacter
     /// </summary>
     public static int GetIntValue(CharacterTuning.UpgradeType upgradeType, int level = -1)
     {
-        int value = 0;
-
-        return value;
+        return 0;
     }
 
     /// <summary>
@@ -106,9 +104,7 @@ public class ModalCharacter
     /// </summary>
     public static float GetFloatValue(CharacterTuning.UpgradeType upgradeType, int level = -1)
     {
-        float value = 0.0f;
-
-        return value;
+        return 0.0f;
     }
     
     public static int GetIntValue(CharacterTuning.WeaponType weaponType, CharacterTuning.UpgradeType upgradeType, int level = -1)

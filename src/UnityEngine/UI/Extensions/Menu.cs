@@ -39,7 +39,7 @@ namespace UnityEngine.UI.Extensions
         }
 
         /// <summary>
-        /// Base OnOnpen method. Override to control when menu opens in existing menu flow
+        /// Base OnOpen method. Override to control when menu opens in existing menu flow
         /// </summary>
         protected virtual void OnOpen()
         {
