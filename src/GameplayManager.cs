@@ -68,7 +68,7 @@ public class GameplayManager : Singleton<GameplayManager> {
 
 	public void ShowInventoryMenu() {
 		if (IsGameActive()) {
-			_inventoryScreen.SetActive(!_inventoryScreen.gameObject.activeSelf);
+			_inventoryScreen.SetActive(!_inventoryScreen.activeSelf);
 		}
 	}
 

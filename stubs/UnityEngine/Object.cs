@@ -82,7 +82,6 @@ namespace UnityEngine
         }
 
         public Transform transform => (Transform)_components[0];
-        public GameObject gameObject => this;
         public bool activeSelf => _activeSelf;
         public bool activeInHierarchy => !_destroyed && !_asset && _activeSelf && (transform._parent == null || transform._parent.gameObject.activeInHierarchy);
 
